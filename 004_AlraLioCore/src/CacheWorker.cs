@@ -10,29 +10,6 @@ using AlraLioCore.WebEvent;
 
 namespace AlraLioCore
 {
-    interface ICacheWorker
-    {
-        void InitializeStorage(ISyncObject syncObject);
-
-        void SendSavedData();
-
-        bool SendEvents(byte[] eventsZippedData);
-
-        IChunkSerializer ChunkSerializer { get; set; }
-
-        IHttpWebHelper HttpWebHelper { get; set; }
-
-        IStorage Storage { get; set; }
-
-        IStorage NoChunkStorage { get; set; }
-
-        IRecordModeConfig RecordModeConfig { get; set; }
-
-        ISendEventTaskQueue SendEventTaskQueue { get; set; }
-
-        IWebEventJsonReader WebEventJsonReader { get; set; }
-    }
-
     /// <summary>
     /// Buffers events into chunk files on disk and queues compressed uploads; all storage access
     /// goes through the shared sync object.

@@ -1,3 +1,5 @@
+using System.IO;
+using AlraLioCore.AnalyticsSettings;
 using AlraLioCore.Helpers;
 
 namespace AlraLioCore
@@ -60,7 +62,7 @@ namespace AlraLioCore
                     {
                         ChunkSerializer = new ChunkSerializer(),
                         HttpWebHelper = new HttpWebHelper(),
-                        Storage = new Storage(),
+                        Storage = DebugMode ? new StorageDebugMode() : new Storage(),
                         NoChunkStorage = new StorageNoChunk(),
                         WebEventJsonReader = new WebEventJsonReader
                         {
@@ -75,17 +77,36 @@ namespace AlraLioCore
             }
         }
 
+        /// <summary>
+        /// True where the debug settings file exists; its settings are read on first use.
+        /// </summary>
+        internal static bool DebugMode
+        {
+            get
+            {
+                if (!File.Exists(XmlSettingsParser.SettingsFileName))
+                {
+                    return false;
+                }
+                if (SettingsManager.SettingsDebugMode == null)
+                {
+                    var settings = new AnalyticsSettingsDebugMode();
+                    XmlSettingsParser.GetSettings(ref settings);
+                    SettingsManager.SettingsDebugMode = settings;
+                }
+                return true;
+            }
+        }
+
         public static IEventsLogger GetEventsLogger(ITaskPool taskPool)
         {
-            EventsLogger config = new EventsLogger
-            {
-                TaskPool = taskPool,
-                KnownSendersConfig = KnownSendersConfig,
-                CoreSettings = new CoreSettings(),
-                CacheWorker = CacheWorker,
-                RecordModeConfig = RecordModeConfig,
-                ChunkFactory = new WebEvent.ChunkFactory()
-            };
+            EventsLogger config = DebugMode ? new EventsLoggerDebugMode() : new EventsLogger();
+            config.TaskPool = taskPool;
+            config.KnownSendersConfig = KnownSendersConfig;
+            config.CoreSettings = new CoreSettings();
+            config.CacheWorker = CacheWorker;
+            config.RecordModeConfig = RecordModeConfig;
+            config.ChunkFactory = new WebEvent.ChunkFactory();
 
             // Every logger call sets the task pool on the one shared send queue, so the most
             // recent call's pool is the one used.

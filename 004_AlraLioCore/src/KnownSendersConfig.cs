@@ -54,6 +54,14 @@ namespace AlraLioCore
         }
 
         /// <summary>
+        /// Gets web link for the record-mode settings (JSON, see RecordModeWorker).
+        /// </summary>
+        public static string RecordModeConfigWebLink
+        {
+            get { return string.Format("http://{0}.rckey.analytics.example/{0}/config/recordmode.json", ConstantValuesProvider.ProductKey); }
+        }
+
+        /// <summary>
         /// Initializes current config with data received over http protocol.
         /// </summary>
         public void InitializeEventsIds()

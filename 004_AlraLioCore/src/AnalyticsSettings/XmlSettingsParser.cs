@@ -6,6 +6,8 @@ namespace AlraLioCore.AnalyticsSettings
 {
     internal static class XmlSettingsParser
     {
+        public const string SettingsFileName = "AnalyticsDebugSettings.xml";
+
         public static void GetSettings(ref AnalyticsSettingsDebugMode settings)
         {
             var document = new XmlDocument();
@@ -15,7 +17,7 @@ namespace AlraLioCore.AnalyticsSettings
             {
                 // The relative path is resolved against the current working directory. A missing
                 // file keeps the existing settings; other load errors propagate.
-                document.Load("AnalyticsDebugSettings.xml");
+                document.Load(SettingsFileName);
             }
             catch (FileNotFoundException)
             {

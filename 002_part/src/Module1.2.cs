@@ -931,6 +931,59 @@ internal partial class Module1
         bnk(r);
         return n;
     }
+
+    /// <summary>
+    /// Autocorrelation of x at lags 0 to order, into r. Returns the count of values, order+1, or 0
+    /// when x is shorter than order+1 samples or silent, which lpc reads as failure.
+    /// </summary>
+    internal static unsafe int autocorr(double* x, int x_size, double* r, int order)
+    {
+        if (order < 0 || x_size <= order)
+            return 0;
+        for (int k = 0; k <= order; k++)
+        {
+            double sum = 0d;
+            for (int i = k; i < x_size; i++)
+                sum = sum + x[i] * x[i - k];
+            r[k] = sum;
+        }
+        if (*r <= 0d)
+            return 0;
+        return order + 1;
+    }
+
+    /// <summary>
+    /// Levinson-Durbin recursion: from n autocorrelation values r it solves for the prediction
+    /// coefficients a[0..order], with a[0] = 1, so that filtering by a leaves the prediction error.
+    /// Returns order+1, or 0 when n holds fewer than order+1 values or the error power stops being
+    /// positive (r is then no autocorrelation).
+    /// </summary>
+    internal static unsafe int levinson(double* r, int n, double* a, int order)
+    {
+        if (n <= order || *r <= 0d)
+            return 0;
+        double* previous = stackalloc double[order + 1];
+        double error = *r;
+        *a = 1d;
+        for (int i = 1; i <= order; i++)
+            a[i] = 0d;
+        for (int i = 1; i <= order; i++)
+        {
+            double acc = r[i];
+            for (int j = 1; j < i; j++)
+                acc = acc + a[j] * r[i - j];
+            double k = -acc / error;
+            for (int j = 0; j < i; j++)
+                previous[j] = a[j];
+            for (int j = 1; j < i; j++)
+                a[j] = previous[j] + k * previous[i - j];
+            a[i] = k;
+            error = error * (1d - k * k);
+            if (error <= 0d)
+                return 0;
+        }
+        return order + 1;
+    }
     /// <summary>
     /// Direct-form II transposed IIR filter over MX samples. a and b each hold order+1
     /// coefficients; a[0] is never read, so coefficients must already be normalized so that a[0] is

@@ -170,6 +170,17 @@ namespace AlraLio
             AlraLioFactory.Kernel.TaskPool.RunSync(() => _analyticsInternal.SetCustomVariable(cvNum, value, name));
         }
 
+        public void StartNewSession()
+        {
+            if (!IsCoreValid)
+            {
+                return;
+            }
+
+            _ValidateEnabled();
+            AlraLioFactory.Kernel.TaskPool.RunSync(_analyticsInternal.StartNewSession);
+        }
+
         public void Flush(int timeOutMiliseconds)
         {
             if (!IsCoreValid)

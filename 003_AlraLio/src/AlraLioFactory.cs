@@ -102,7 +102,13 @@ namespace AlraLio
 
         public static IZBSessionAnalytics CreateSessioned(bool flushOnClose = false, int timeOutMiliseconds = -1, bool isPrimaryProcess = true, AnalyticsSettings settings = null)
         {
-            return _InternalCreateAnalytics(flushOnClose, timeOutMiliseconds, isPrimaryProcess, settings);
+            var analytics = _InternalCreateAnalytics(flushOnClose, timeOutMiliseconds, isPrimaryProcess, settings);
+            var analyticsInternal = Kernel.AnalyticsInternal as AlraLioInternal;
+            if (analytics != null && analyticsInternal != null)
+            {
+                analyticsInternal.IsSessioned = true;
+            }
+            return analytics;
         }
 
         /// <summary>

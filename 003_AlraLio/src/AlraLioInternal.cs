@@ -179,7 +179,7 @@ namespace AlraLio
                 EventsLogger.Chunk.SessionId = _GenerateSessionId();
                 var sessionStart = WebEvent.Create(new WebEventAdditionalInfo("SessionStarted"), new WebEventSender("SessionStarted", GetType().ToString()));
                 EventsLogger.AddBaseEvent(sessionStart);
-                _sessionTime.Start();
+                _sessionTime.Restart();
             }
         }
 

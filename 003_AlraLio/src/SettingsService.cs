@@ -1,7 +1,7 @@
 namespace AlraLio
 {
-    using AlraLio.Helpers;
-    using AlraLio.Properties;
+    using global::AlraLio.Helpers;
+    using global::AlraLio.Properties;
 
     internal sealed class SettingsService : ISettingsService
     {

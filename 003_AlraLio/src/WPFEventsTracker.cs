@@ -9,7 +9,6 @@ using System.Windows.Documents;
 using System.Windows.Threading;
 
 using AlraLio.Helpers;
-using AlraLio.Settings;
 using AlraLioCore;
 using AlraLioCore.WebEvent;
 using AlraLioCore.Helpers;

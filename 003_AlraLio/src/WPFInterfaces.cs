@@ -9,6 +9,13 @@ namespace AlraLio
     }
 
     /// <summary>
+    /// What the host application holds: AlraLioFactory.Create hands it out.
+    /// </summary>
+    public interface IAlraLio : IAnalyticsCore
+    {
+    }
+
+    /// <summary>
     /// Combines the public, core and session contracts with IDisposable, and adds the session flag.
     /// </summary>
     public interface IZBSessionAnalytics : IAlraLio, IAnalyticsCore, System.IDisposable, ISessionAnalyticsCore

@@ -195,7 +195,7 @@ namespace Petralex
                     
 
                     MMDeviceEnumerator a_deviceEnum = new MMDeviceEnumerator();
-                    var device = a_deviceEnum.GetDefaultAudioEndpoint(DataFlow.Render, Role.VoiceCommunications);
+                    var device = a_deviceEnum.GetDefaultAudioEndpoint(DataFlow.Render, Role.Communications);
 
                     var MySrc2 = new SineWaveProvider32(device.AudioClient.MixFormat.SampleRate, 2);
                     MySrc2.Frequency = (float)frequency;

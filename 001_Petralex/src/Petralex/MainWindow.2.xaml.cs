@@ -38,7 +38,6 @@ namespace Petralex
     /// </summary>
     public partial class MainWindow : Window
     {
-        private System.Net.Cache.RequestCachePolicy ch = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
         private WebClient webClient = new WebClient();
 
         private LoadBox dbox = new LoadBox();

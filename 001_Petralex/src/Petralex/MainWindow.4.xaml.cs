@@ -8,21 +8,16 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using Petralex.Pet;
-using Loudness;
 using System.Media;
 using System.Runtime.InteropServices;
 using PetralexAgent;
-using Petralex.Pet.Test;
 using System.Windows.Input;
-using LUFSMeter;
 using System.Globalization;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using NAudio.Wave;
 using NAudio.CoreAudioApi;
 using System.Windows.Controls.Primitives;
-using VEL;
 
 
 namespace Petralex
@@ -444,7 +439,7 @@ namespace Petralex
         /// </summary>
         private void SVolume_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            Program.pconf.SetGain(Slider_volume.Value);
+            Program.pconf.SetVolume(Slider_volume.Value);
             Program.CurrentProfile.volume = Slider_volume.Value;
         }
         private void SGain_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)

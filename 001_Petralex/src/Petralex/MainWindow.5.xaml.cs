@@ -27,7 +27,6 @@ using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 using NAudio.Utils;
 using NAudio.CoreAudioApi.Interfaces;
-using DataTable;
 
 using PetralexAgent;
 

@@ -21,7 +21,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Diagnostics;
 using System.Reflection;
-using Petralex.Properties;
 using System.Text.RegularExpressions;
 using System.Media;
 

@@ -27,12 +27,9 @@ using NAudio.Wave.SampleProviders;
 using Petralex.Controls;
 using PetralexAgent;
 using AlraLio;
-using AlraLio.events;
-using AlraLio.structs;
 using Binding = System.Windows.Data.Binding;
 using Color = System.Windows.Media.Color;
 using Line = System.Windows.Shapes.Line;
-using Resources = Petralex.Properties.Resources;
 using TextBox = System.Windows.Controls.TextBox;
 using Point = System.Drawing.Point;
 using Microsoft.Win32;
@@ -65,22 +62,8 @@ namespace Petralex
 
         private int x_left, x_right;
 
-        /// <summary>
-        /// RegisterWindowMessage returns the same id for the same string in every process of the
-        /// session, so the running copy recognises the broadcast from a second copy.
-        /// </summary>
-        public static readonly int WM_SHOWFIRSTINSTANCE =
-            RegisterWindowMessage("WM_SHOWFIRSTINSTANCE|{0}");
-
         private const string MUTEXNAME = "PETRALEXApp";
         private static HwndSource src;
-        /// <summary>
-        /// Static, so it is created once, the first time the class is used. initiallyOwned only
-        /// takes effect when this process creates the name; if another copy already holds it, this
-        /// process starts without ownership.
-        /// </summary>
-        private static readonly System.Threading.Mutex mutex =
-            new System.Threading.Mutex(true, MUTEXNAME);
         private Border ppup;
         private bool upfate_flag;
         public MMDeviceCollection ActiveDevices;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -128,15 +129,13 @@ namespace PetralexAgent
                             break;
                         string val = freqMatch.Value;
                         val = val.Remove(val.Length - 1, 1);
-                        val = val.Replace(".", ",");
-                        this.frc[j] = (float)Convert.ToDouble(val);
+                        this.frc[j] = (float)Convert.ToDouble(val, CultureInfo.InvariantCulture);
                         Match levelMatch = Regex.Match(line, pattern2);
                         if (!levelMatch.Success)
                             break;
                         string val2 = levelMatch.Value;
                         val2 = val2.Remove(0, 1);
-                        val2 = val2.Replace(".", ",");
-                        this.HTL[j] = (float)Convert.ToDouble(val2);
+                        this.HTL[j] = (float)Convert.ToDouble(val2, CultureInfo.InvariantCulture);
                         ++j;
                     }
                     // A line with no "frequency=level" match ends the section, so LNum counts only
@@ -164,17 +163,15 @@ namespace PetralexAgent
                             break;
                         string val = freqMatch.Value;
                         val = val.Remove(val.Length - 1, 1);
-                        val = val.Replace(".", ",");
                         // frc is shared by both ears, so the R section overwrites the frequencies
                         // read for L at the same index.
-                        this.frc[j] = (float)Convert.ToDouble(val);
+                        this.frc[j] = (float)Convert.ToDouble(val, CultureInfo.InvariantCulture);
                         Match levelMatch = Regex.Match(line, pattern2);
                         if (!levelMatch.Success)
                             break;
                         string val2 = levelMatch.Value;
                         val2 = val2.Remove(0, 1);
-                        val2 = val2.Replace(".", ",");
-                        this.HTR[j] = (float)Convert.ToDouble(val2);
+                        this.HTR[j] = (float)Convert.ToDouble(val2, CultureInfo.InvariantCulture);
                         ++j;
                     }
                     this.RNum = j;

@@ -18,7 +18,7 @@ namespace Windowless_Sample
         public string folmula_nal_r = "Formula: 1\r\n";
         public string folmula_berger = "Formula: 2\r\n";
         public string folmula_pogo = "Formula: 3\r\n";
-        public string folmula_petralex = "Formula: 1\r\n";
+        public string folmula_petralex = "Formula: 0\r\n";
         public string folmula_petralex_mono = "Formula: 10\r\n";
 
         public string compression_pattern = "Compression:\\s*\\S*\\r\\n";
@@ -99,9 +99,7 @@ namespace Windowless_Sample
             //Формула усиления
             if (pattern_string == formula_pattern)
             {
-                // folmula_petralex and folmula_nal_r have the same text, so the check on the next
-                // line also matches and formula ends up as 1. The formula block has no reset, so
-                // an unknown string keeps the old value.
+                // The formula block has no reset, so an unknown string keeps the old value.
                 if (replace_string == folmula_petralex) Program.Settings.Fields.formula = 0;
                 if (replace_string == folmula_nal_r) Program.Settings.Fields.formula = 1;
                 if (replace_string == folmula_berger) Program.Settings.Fields.formula = 2;

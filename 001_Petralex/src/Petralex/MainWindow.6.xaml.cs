@@ -12,6 +12,8 @@ using Petralex.Controls;
 using Forms = System.Windows.Forms;
 using System.Windows.Threading;
 using AlraLioCore;
+using System.Windows.Media.Imaging;
+using Media = System.Windows.Media;
 
 namespace Petralex
 {
@@ -258,8 +260,8 @@ namespace Petralex
 
         /// <summary>
         /// Every field is created before the first subscription, so no += below hits a null field.
-        /// Only MG is set as Content; the other elements are not placed in a tree here.
-        /// SourceInitialized is the first event at which the window handle exists.
+        /// The elements are then placed in MG's tree, as a XAML would place them, and MG is set as
+        /// Content. SourceInitialized is the first event at which the window handle exists.
         /// </summary>
         public void InitializeComponent()
         {
@@ -438,6 +440,247 @@ namespace Petralex
             TestViewPanel = new Border();
             WindowResizeGrip = new System.Windows.Controls.Primitives.ResizeGrip();
 
+            // Окно
+            Title = "Petralex";
+            Width = 900;
+            Height = 640;
+            MinWidth = 700;
+            MinHeight = 480;
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            Background = Media.Brushes.White;
+            Style = (Style)FindResource("PAWindow");
+
+            // Шапка: меню, версия, закрытие
+            MG.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            MG.RowDefinitions.Add(new RowDefinition());
+            Menu.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            profiles.Style = MBI.Style = Help.Style = (Style)FindResource("SMTgl");
+            Fill(Menu, profiles, MBI, Help);
+            Version.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            Version.VerticalAlignment = VerticalAlignment.Center;
+            Version.Margin = new Thickness(0, 0, 50, 0);
+            bClose.Content = "×";
+            bClose.Width = 40;
+            bClose.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            Fill(MG, Menu, Version, bClose);
+
+            // Страницы: ViewPanel показывает одну, остальные стоят в скрытой HiddenPanel
+            ContentGrd.ColumnDefinitions.Add(new ColumnDefinition());
+            ContentGrd.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(220) });
+            Grid.SetRow(ContentGrd, 1);
+            Grid.SetColumn(VolumeSP, 1);
+            HiddenPanel.Visibility = Visibility.Hidden;
+            Fill(ContentGrd, ViewPanel, HiddenPanel, VolumeSP);
+
+            // Страницы, которые закрывают и панель громкости
+            foreach (UIElement page in new UIElement[] { About, gTestMode, SettingsAlgorithm, SettingsCompression, gSettingsGeneral, s0Body, gFeedback, gFriendsShare, gFaq, gSettingsAudio })
+                Grid.SetColumnSpan(page, 2);
+            Fill(HiddenPanel, About, Test, gTestMode, SettingsAlgorithm, SettingsCompression, SavedProfiles, gSettingsGeneral, s0Body, EditProfile, gFeedback, gFriendsShare, gFaq, gSettingsAudio);
+
+            // О программе
+            Fill(About, Lines(Text(about_text_0_0, new System.Windows.Documents.LineBreak(), about_text_0_1),
+                Text(about_text_1),
+                Text(about_link1, new System.Windows.Documents.LineBreak(), about_link2, new System.Windows.Documents.LineBreak(), about_link_eula)));
+
+            // Проверка слуха: заголовок, шаги s1..s4 в одной ячейке, их кнопки под ними
+            Test.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            Test.RowDefinitions.Add(new RowDefinition());
+            Test.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            TestTitle.IsReadOnly = true;
+            TestTitle.BorderThickness = new Thickness(0);
+            TestTitle.Margin = new Thickness(40, 10, 40, 0);
+            TestCloseButton2.Content = "×";
+            TestCloseButton2.Width = 40;
+            TestCloseButton2.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            TestCloseButton2.VerticalAlignment = VerticalAlignment.Top;
+            foreach (UIElement step in new UIElement[] { s1Body, s2Body, s3Body, s4Body, gAudiogram })
+                Grid.SetRow(step, 1);
+            foreach (UIElement buttons in new UIElement[] { s2Nextbtn, s3Btns, s4Endbtn })
+                Grid.SetRow(buttons, 2);
+            Fill(Test, TestTitle, TestCloseButton2, s1Body, s2Body, s3Body, s4Body, gAudiogram, s2Nextbtn, s3Btns, s4Endbtn);
+
+            // Шаг 1: наушники, волны, частоты и кнопки уха
+            s1btn1.Content = bb1;
+            bb1.Child = s1btn1Text;
+            s1btn2.Content = bb2;
+            bb2.Child = s1btn2Text;
+            s1btn3.Content = bb3;
+            bb3.Child = s1btn3Text;
+            s1btn3Text.Text = "↻";
+            s1btn.Content = bb;
+            bb.Child = s1btnText;
+            TestCloseButton.Content = "×";
+            TestCloseButton.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            TestCloseButton.VerticalAlignment = VerticalAlignment.Top;
+            foreach (var image in new[] { test_headset_left, test_headset_right, left_waves, left_im, right_waves, right_im, waves_gradient_left, waves_gradient_right })
+            {
+                image.Width = 80;
+                image.Height = 66;
+            }
+            waves_gradient_left.Source = new BitmapImage(new Uri("pack://application:,,,/Petralex;component/Resources/waves_gradient_left_animation.png"));
+            waves_gradient_right.Source = new BitmapImage(new Uri("pack://application:,,,/Petralex;component/Resources/waves_gradient_right_animation.png"));
+            Fill(LeftWaves, left_waves, left_im);
+            Fill(RightWaves, right_waves, right_im);
+            var ears = new StackPanel { Orientation = System.Windows.Controls.Orientation.Horizontal, HorizontalAlignment = System.Windows.HorizontalAlignment.Center };
+            Fill(ears, waves_gradient_left, LeftWaves, test_headset_left, test_headset_right, RightWaves, waves_gradient_right);
+            // По радиокнопке на каждую частоту test_step2_2
+            Frequencies(sp_frcs1, 125, 250, 500, 1000, 2000, 3000, 4000, 8000);
+            Frequencies(sp_frcs2, 125, 250, 500, 1000, 2000, 3000, 4000, 8000, 10000, 12000, 14000, 16000, 18000);
+            Fill(sp_frcs, sp_frcs1, sp_frcs2);
+            var earButtons = new Grid { HorizontalAlignment = System.Windows.HorizontalAlignment.Center };
+            Fill(earButtons, s1btn1, s1btn2, s1btn3, s1btn);
+            Fill(s1Body, Lines(ears, sp_frcs, earButtons), TestCloseButton);
+
+            // Шаги 2..4: значок, имя, готовый профиль
+            s2Body.Content = ProfIcons;
+            s2Body.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
+            ProfIcons.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            s2Nextbtn.Content = s2NextbtnText;
+            s3Backbtn.Content = s3BackbtnText;
+            s3Nextbtn.Content = s3NextbtnText;
+            s4Endbtn.Content = s4EndbtnText;
+            SelectedIcon.Width = SelectedIcon.Height = SavedIcon.Width = SavedIcon.Height = 80;
+            ProfileName.Width = 250;
+            Fill(s3Body, SelectedIcon, ProfileName);
+            s3Btns.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            s3Btns.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+            Fill(s3Btns, s3Backbtn, s3Nextbtn);
+            ProfileNameTB.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+            Fill(s4Body, SavedIcon, ProfileNameTB);
+
+            // Аудиограмма
+            y_axis_text.Text = "dB";
+            x_axis_text.Text = "Hz";
+            audiogramm_text_4.Text = "L";
+            audiogramm_text_5.Text = "R";
+            chL.Content = audiogramm_text_4;
+            chR.Content = audiogramm_text_5;
+            chsStackPanel.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            Fill(chsStackPanel, chL, chR);
+            Fill(gChart, Lines(y_axis_text, x_axis_text));
+            bAudiogram.Content = bAudiogramText;
+            bAudiogramText.Text = "→";
+            Fill(gAudiogram, Lines(gChart, chsStackPanel, bAudiogram));
+
+            // Выбор вида проверки
+            bTestMode.Content = bTestModeText;
+            TestCloseButton0.Content = "×";
+            rbTestMode_1.GroupName = rbTestMode_2.GroupName = "TestMode";
+            Fill(SettingsLang_Copy, Document(test_text_1), rbTestMode_1, rbTestMode_2);
+            Fill(gTestMode, Lines(TestCloseButton0, SettingsLang_Copy, bTestMode));
+
+            // Подсказка под ползунками
+            HelpBody.Child = Text(help_text_1, help_text_2, new System.Windows.Documents.LineBreak(), help_text_3, help_text_4);
+
+            // Формула усиления
+            rb_Petralex.Content = "Petralex";
+            rb_NAL.Content = "NAL-R";
+            rb_Berger.Content = "Berger";
+            rb_POGO.Content = "POGO";
+            rb_Petralex.GroupName = rb_NAL.GroupName = rb_Berger.GroupName = rb_POGO.GroupName = "Formula";
+            Fill(SettingsAlgorithm, Text(algo_text_1, new System.Windows.Documents.LineBreak(), algo_text_2), rb_Petralex, rb_NAL, rb_Berger, rb_POGO);
+
+            // Компрессия: четыре шага Slider_compress_refresh_state
+            foreach (var step in new[] { "none", "soft", "normal", "hard" })
+                Slider_compress.Steps.Add(new Step { StepName = step, StepColor = Media.Colors.SteelBlue });
+            Slider_compress.Height = 40;
+            Slider_compress.Width = 400;
+            Slider_compress.MouseWheel += Slider_compress_MouseWheel;
+            Slider_compress.MouseDown += Slider_compress_MouseDown;
+            Slider_compress.MouseDoubleClick += Slider_compress_MouseDoubleClick;
+            Slider_compress.MouseEnter += Slider_compress_MouseEnter;
+            Slider_compress.MouseUp += Slider_compress_MouseUp;
+            Compresslabels.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            foreach (var label in new[] { CompressStep1, CompressStep2, CompressStep3, CompressStep4 })
+                label.Width = 100;
+            Fill(Compresslabels, CompressStep1, CompressStep2, CompressStep3, CompressStep4);
+            Fill(SettingsCompression, Text(compression_text_1, new System.Windows.Documents.LineBreak(), compression_text_2, new System.Windows.Documents.LineBreak(), compression_text_3), Slider_compress, Compresslabels);
+
+            // Профили
+            SavedProfiles.Content = ProfilesPanel;
+            SavedProfiles.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
+
+            // Общие настройки и язык
+            rb_LangEn.Content = "English";
+            rb_LangRu.Content = "Русский";
+            rb_LangEs.Content = "Español";
+            rb_LangPt.Content = "Português";
+            rb_LangJa.Content = "日本語";
+            rb_LangKo.Content = "한국어";
+            rb_LangZh.Content = "中文";
+            rb_LangEn.GroupName = rb_LangRu.GroupName = rb_LangEs.GroupName = rb_LangPt.GroupName = rb_LangJa.GroupName = rb_LangKo.GroupName = rb_LangZh.GroupName = "Lang";
+            Fill(gLang, Lines(rb_LangEn, rb_LangRu, rb_LangEs, rb_LangPt, rb_LangJa, rb_LangKo, rb_LangZh));
+            Fill(SettingsLang_0, gLang);
+            Fill(gSettingsGeneral, Lines(settings_general_subtitle_1, chClose, chUpdate, settings_general_subtitle_2, SettingsLang_0));
+
+            // Вступление к проверке
+            tbIntro.Document = new System.Windows.Documents.FlowDocument(test_text_0);
+            tbIntro.IsReadOnly = true;
+            tbIntro.Height = 120;
+            tbWarning.TextWrapping = TextWrapping.Wrap;
+            tbWarning.Height = 120;
+            bStartTest.Content = bStartTestText;
+            TestCloseButton1.Content = "×";
+            TestCloseButton1.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            var intro = new Grid();
+            Fill(intro, tbIntro, tbWarning);
+            Fill(s0Body, Lines(TestCloseButton1, intro, bStartTest));
+
+            // Правка профиля
+            EdtProf_SP.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            EdtProf_Cancel.Content = EdtProf_CancelText;
+            EdtProf_Save.Content = EdtProf_SaveText;
+            EdtProf_BTNS.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            EdtProf_BTNS.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+            Fill(EdtProf_BTNS, EdtProf_Cancel, EdtProf_Save);
+            Fill(EditProfile, Lines(new ScrollViewer { Content = EdtProf_SP, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto }, EdtProf_TB, EdtProf_BTNS));
+
+            // Обратная связь
+            Fill(gName, Lines(feedback_name, tbName));
+            Fill(gEmail, Lines(feedback_email, tbEmail));
+            rtbMessage.Document = new System.Windows.Documents.FlowDocument(pgMessage);
+            rtbMessage.Height = 150;
+            bSend.Content = bSendText;
+            Fill(gFeedback, Lines(feedback_title, feedback_title2, gName, gEmail, feedback_you_message, rtbMessage, bSend));
+
+            // Рассказать друзьям
+            var shares = new[] { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8 };
+            var tags = new[] { "facebook", "twitter", "vkontakte", "google", "linkedin", "pinterest", "weibo", "ok" };
+            var share = new WrapPanel();
+            for (int i = 0; i < shares.Length; i++)
+            {
+                shares[i].Tag = tags[i];
+                shares[i].Content = tags[i];
+                shares[i].Width = 100;
+                shares[i].Margin = new Thickness(5);
+                share.Children.Add(shares[i]);
+            }
+            Fill(gFriendsShare, Lines(friendsshare_title, share));
+
+            // Вопросы и ответы
+            fdFaq.Blocks.Add(pFaq);
+            rtbFaq.Document = fdFaq;
+            rtbFaq.IsReadOnly = true;
+            rtbFaq.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
+            Fill(gFaq, rtbFaq);
+
+            // Аудиоустройства
+            Fill(gSettingsAudio, Lines(label_device_capture, cb_device_capture, label_device_render, cb_device_render));
+
+            // Громкость и усиление (профиль Slider_volume 100, усиление 15..30)
+            Slider_volume.Minimum = Slider_gain.Minimum = 0;
+            Slider_volume.Maximum = Slider_gain.Maximum = 100;
+            VolumeSP.Child = Lines(Caption(Slider_volume), Slider_volume, Caption(Slider_gain), Slider_gain, HelpBody);
+
+            // Проверка слуха и правка профиля открываются поверх страниц
+            Grid.SetRow(TestViewPanel, 1);
+            TestViewPanel.Background = Media.Brushes.White;
+            TestViewPanel.Visibility = Visibility.Hidden;
+            Grid.SetRow(WindowResizeGrip, 1);
+            WindowResizeGrip.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
+            WindowResizeGrip.VerticalAlignment = VerticalAlignment.Bottom;
+            Fill(MG, ContentGrd, TestViewPanel, WindowResizeGrip);
+
             Content = MG;
 
             Loaded += Window_Loaded;
@@ -491,6 +734,51 @@ namespace Petralex
             cb_device_render.DropDownClosed += cb_device_render_DropDownClosed;
             Slider_volume.ValueChanged += SVolume_ValueChanged;
             Slider_gain.ValueChanged += SGain_ValueChanged;
+        }
+        private static void Fill(System.Windows.Controls.Panel panel, params UIElement[] children)
+        {
+            foreach (UIElement child in children)
+                panel.Children.Add(child);
+        }
+
+        /// <summary>
+        /// The elements one under another.
+        /// </summary>
+        private static StackPanel Lines(params UIElement[] children)
+        {
+            var panel = new StackPanel { Margin = new Thickness(10) };
+            Fill(panel, children);
+            return panel;
+        }
+
+        private static TextBlock Text(params System.Windows.Documents.Inline[] inlines)
+        {
+            var text = new TextBlock { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 10) };
+            text.Inlines.AddRange(inlines);
+            return text;
+        }
+
+        private static System.Windows.Controls.RichTextBox Document(System.Windows.Documents.Paragraph paragraph)
+        {
+            return new System.Windows.Controls.RichTextBox { Document = new System.Windows.Documents.FlowDocument(paragraph), IsReadOnly = true };
+        }
+
+        /// <summary>
+        /// The slider's caption, Attached.SliderText.
+        /// </summary>
+        private static TextBlock Caption(Slider slider)
+        {
+            var caption = new TextBlock();
+            caption.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding { Source = slider, Path = new PropertyPath(Attached.SliderTextProperty) });
+            return caption;
+        }
+
+        private static void Frequencies(StackPanel panel, params int[] frequencies)
+        {
+            panel.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            panel.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+            foreach (int frequency in frequencies)
+                panel.Children.Add(new System.Windows.Controls.RadioButton { Content = frequency.ToString(), GroupName = panel.GetHashCode().ToString(), IsHitTestVisible = false, Margin = new Thickness(4) });
         }
     }
 }

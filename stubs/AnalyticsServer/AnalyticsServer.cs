@@ -3,7 +3,8 @@
 // so requests come with absolute URIs for any host. (HttpListener matches requests by host, so it
 // cannot take a proxy's requests while listening on 127.0.0.1 alone; HttpServer.cs reads them.)
 // It keeps the event chunks and screenshots it receives in a folder and serves the known-senders
-// ids and the record-mode settings it was started with.
+// ids and the record-mode settings it was started with. The program's own web services, reached
+// through the same proxy, are AppServices.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,7 @@ namespace Stubs
         public bool DisableSdk { get; set; }
         public bool RecordMode { get; set; }
         public int EventsInChunk { get; set; }
+        public AppServices Services { get; private set; }
 
         public int Port
         {
@@ -41,6 +43,7 @@ namespace Stubs
         {
             Folder = folder;
             Directory.CreateDirectory(folder);
+            Services = new AppServices { Folder = folder };
             _server = new HttpServer(port, _Answer);
         }
 
@@ -64,6 +67,10 @@ namespace Stubs
             Console.WriteLine("{0} {1} ({2} bytes)", request.Method, request.Url, body.Length);
 
             string encoding;
+            if (path == "/hamm" || path.StartsWith("/files/"))
+            {
+                return Services.Answer(request, Port);
+            }
             if (request.Method == "POST")
             {
                 // An event chunk: gzip of one JSON object.
@@ -147,6 +154,7 @@ namespace Stubs
 
         /// <summary>
         /// AnalyticsServer PORT FOLDER [--known-ids ID,ID] [--disable-sdk] [--record-mode] [--events-in-chunk N]
+        ///     [--release VERSION BUILD FILE] [--news YYYY-MM-DD TITLE TEXT URL] [--feedback-secret SECRET]
         /// </summary>
         public static void Main(string[] args)
         {
@@ -166,6 +174,20 @@ namespace Stubs
                         break;
                     case "--events-in-chunk":
                         server.EventsInChunk = int.Parse(args[++i]);
+                        break;
+                    case "--release":
+                        server.Services.ReleaseVersion = args[++i];
+                        server.Services.ReleaseBuild = int.Parse(args[++i]);
+                        server.Services.ReleaseFile = args[++i];
+                        break;
+                    case "--news":
+                        server.Services.NewsDate = DateTime.ParseExact(args[++i], "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                        server.Services.NewsTitle = args[++i];
+                        server.Services.NewsText = args[++i];
+                        server.Services.NewsUrl = args[++i];
+                        break;
+                    case "--feedback-secret":
+                        server.Services.FeedbackSecret = args[++i];
                         break;
                 }
             }

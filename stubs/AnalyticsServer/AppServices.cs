@@ -1,6 +1,6 @@
 // Part of the stand-in servers (see AnalyticsServer.cs): the program's own web services, which
 // cannot be had here. It takes their JSON-RPC 2.0 requests (POST .../hamm) as MainWindow builds
-// them: "updates" answers the release it holds when newer than the caller's and serves its file,
+// them: "updates" answers the release it holds, whatever the caller's version, and serves its file,
 // "whatsnew" answers its news item dated between "from" and "to", "feedback" checks the signature
 // against its copy of the shared secret and keeps the message.
 using System;
@@ -58,7 +58,7 @@ namespace Stubs
             switch ((string)call["method"])
             {
                 case "updates":
-                    result = _Updates(parameters, port);
+                    result = _Updates(port);
                     break;
                 case "whatsnew":
                     result = _WhatsNew(parameters);
@@ -79,14 +79,10 @@ namespace Stubs
             return new HttpResponse { ContentType = "text/json", Body = Encoding.UTF8.GetBytes(reply) };
         }
 
-        private string _Updates(Dictionary<string, object> parameters, int port)
+        private string _Updates(int port)
         {
+            // The program compares the release with its own version and build itself.
             if (ReleaseVersion == null)
-            {
-                return null;
-            }
-            int order = new Version(ReleaseVersion).CompareTo(new Version((string)parameters["version"]));
-            if (order < 0 || (order == 0 && ReleaseBuild <= Convert.ToInt32(parameters["build"], CultureInfo.InvariantCulture)))
             {
                 return null;
             }

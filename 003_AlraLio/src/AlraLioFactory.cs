@@ -103,8 +103,7 @@ namespace AlraLio
         public static IZBSessionAnalytics CreateSessioned(bool flushOnClose = false, int timeOutMiliseconds = -1, bool isPrimaryProcess = true, AnalyticsSettings settings = null)
         {
             var analytics = _InternalCreateAnalytics(flushOnClose, timeOutMiliseconds, isPrimaryProcess, settings);
-            var analyticsInternal = Kernel.AnalyticsInternal as AlraLioInternal;
-            if (analytics != null && analyticsInternal != null)
+            if (analytics != null && Kernel.AnalyticsInternal is AlraLioInternal analyticsInternal)
             {
                 analyticsInternal.IsSessioned = true;
             }

@@ -24,7 +24,20 @@ namespace AlraLio.Helpers
                 }
 
                 var bitmap = new RenderTargetBitmap(width, height, dpi, dpi, PixelFormats.Pbgra32);
-                bitmap.Render(element);
+                Visual visual = element;
+                if (!(element is Window))
+                {
+                    // An inner element is drawn from its own origin: its (0,0) is the picture's
+                    // (0,0), not its offset inside its parent.
+                    var drawing = new DrawingVisual();
+                    using (DrawingContext context = drawing.RenderOpen())
+                    {
+                        var brush = new VisualBrush(element) { ViewboxUnits = BrushMappingMode.Absolute, Viewbox = new Rect(element.RenderSize) };
+                        context.DrawRectangle(brush, null, new Rect(element.RenderSize));
+                    }
+                    visual = drawing;
+                }
+                bitmap.Render(visual);
 
                 var encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(bitmap));

@@ -13,7 +13,7 @@ namespace Petralex.Tests
     {
         [Theory]
         [InlineData("Petralex.MainWindowLocal", "mwTabNameProfiles", "Профили", "Profiles", "Perfiles", "Perfis", "プロファイル", "프로필", "配置文件")]
-        [InlineData("Petralex.DialogBoxLocal", "btn0Text", "Да", "Yes", "Sí", "Sim", "はい", "예", "是")]
+        [InlineData("Petralex.DialogBoxLocal", "btn1Text", "Да", "Yes", "Sí", "Sim", "はい", "예", "是")]
         [InlineData("Petralex.cmPetralexLocal", "strExit", "Выход", "Exit", "Salir", "Sair", "終了", "종료", "退出")]
         public void EachLanguageReadsItsOwnText(string baseName, string key, string ru, string en, string es, string pt, string ja, string ko, string zh)
         {

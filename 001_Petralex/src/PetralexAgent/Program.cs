@@ -87,6 +87,9 @@ namespace PetralexAgent
             CreateTray();
 
             swinpf = new MainWindow();
+            // WPF made the first window built (the window's LoadBox) the App's MainWindow, and the
+            // analytics hook that one.
+            app.MainWindow = swinpf;
             swinpf.Show();
 
             if (firstRun || profiles.tProfiles.Rows.Count == 0)

@@ -36,7 +36,7 @@ namespace Petralex.Tests
             Directory.Delete(_dir, true);
         }
 
-        private sealed class SystemInfo : IChunkSystemInfoService
+        internal sealed class SystemInfo : IChunkSystemInfoService
         {
             public ChunkHardwareInfo ChunkHardwareInfo =>
                 new ChunkHardwareInfo("PC", "Test OS", 1000, 2000, new[] { new ChunkScreenInfo(800, 600, 96) }, "browser", "cpu", "desktop");
@@ -67,7 +67,6 @@ namespace Petralex.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", (string)domain.GetData("data"));
             var proxy = new WebProxy("http://127.0.0.1:" + domain.GetData("port"));
             SettingsManager.ProxySettings = proxy;
-            WebRequest.DefaultWebProxy = proxy;
             SettingsManager.FlushOnClose = true;
             SettingsManager.FlushTimeout = -1;
             ConstantValuesProvider.MachineId = "machine1";
@@ -197,6 +196,7 @@ namespace Petralex.Tests
         {
             AppDomain domain = AppDomain.CreateDomain("crash", null, AppDomain.CurrentDomain.SetupInformation);
             domain.SetData("data", Path.Combine(_dir, "data"));
+            domain.SetData("port", ClosedPort());
             domain.DoCallBack(() =>
             {
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", (string)AppDomain.CurrentDomain.GetData("data"));
@@ -204,15 +204,22 @@ namespace Petralex.Tests
                 var pool = new TaskPool();
                 bool raised = false;
                 pool.OnTaskFailed += e => raised = true;
-                pool.RunSync(() => throw new InvalidOperationException("broken task"));
+                pool.RunSync(() => throw new InvalidOperationException("broken task, a=b"));
                 AppDomain.CurrentDomain.SetData("failed", pool.HasFailedTasks && raised);
                 AppDomain.CurrentDomain.SetData("reports", new CrashReportManager().ReportsStorage);
+                AppDomain.CurrentDomain.SetData("saved", File.ReadAllText(Directory.GetFiles(new CrashReportManager().ReportsStorage).Single()));
+                SettingsManager.ProxySettings = new WebProxy("http://127.0.0.1:" + AppDomain.CurrentDomain.GetData("port"));
+                new CrashReportManager().SendReportsToTracker();
             });
 
             Assert.True((bool)domain.GetData("failed"));
-            string report = File.ReadAllText(Directory.GetFiles((string)domain.GetData("reports")).Single());
+            string report = (string)domain.GetData("saved");
             Assert.StartsWith(DateTime.UtcNow.ToString("yyyy-MM-dd"), report);
-            Assert.Contains("=System.InvalidOperationException=System.InvalidOperationException: broken task", report);
+            Assert.Contains("=System.InvalidOperationException=System.InvalidOperationException: broken task, a=b", report);
+            // The upload failed: the report is kept, rewritten into sections, for the next run.
+            string kept = Directory.GetFiles((string)domain.GetData("reports")).Single();
+            Assert.StartsWith("fReport_", Path.GetFileName(kept));
+            Assert.Contains("StackTrace=System.InvalidOperationException: broken task, a=b", File.ReadAllText(kept));
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace Petralex.Tests
                 Screenshot = new WebEventsScreenShot("shot.png", 1, 2, 30, 40, null),
                 State = 1,
                 ClickedRow = 3,
-                SelectedPath = "root/leaf",
+                SelectedPath = "root/\"leaf\"\\",
                 Event = new WebEventAdditionalEventInfo
                 {
                     ModifierFlags = 2,
@@ -60,11 +60,11 @@ namespace Petralex.Tests
         public void ParserGivesObjectsArraysAndNumbers()
         {
             var parser = new JsonParser();
-            parser.ParseString("{\"a\":[1,2.5,true,null],\"b\":{\"c\":\"d e\"}}");
+            parser.ParseString("{\"a\":[1,2.5,-2.5,1e3,true,null],\"b\":{\"c\":\"d \\\"e\\\"\\n\\u0041\"}}");
 
             var a = (List<object>)parser.JsonObjectsCollection["a"];
-            Assert.Equal(new object[] { 1L, 2.5, true, null }, a);
-            Assert.Equal("d e", ((System.Collections.Hashtable)parser.JsonObjectsCollection["b"])["c"]);
+            Assert.Equal(new object[] { 1L, 2.5, -2.5, 1000L, true, null }, a);
+            Assert.Equal("d \"e\"\nA", ((System.Collections.Hashtable)parser.JsonObjectsCollection["b"])["c"]);
             Assert.Throws<System.Runtime.Serialization.SerializationException>(() => parser.ParseString("{\"a\":"));
         }
 
@@ -125,6 +125,123 @@ namespace Petralex.Tests
             Assert.True(config.Initialized);
             Assert.Same(config, sender);
             Assert.False(config.DisableSdk);
+        }
+
+        [Fact]
+        public void SerializerSeparatesArraysThatFollowAnInnerArray()
+        {
+            var stream = new MemoryStream();
+            using (var json = new JsonSerializer(new StreamWriter(stream)))
+            {
+                json.WriteStartObject();
+                json.WritePropertyName("a");
+                json.WriteStartArray();
+                json.WriteStartArray();
+                json.WriteArrayValue(1);
+                json.WriteEndArray();
+                json.WriteStartArray();
+                json.WriteArrayValue(2);
+                json.WriteEndArray();
+                json.WriteEndArray();
+                json.WriteEndObject();
+            }
+
+            Assert.Equal("{\"a\":[[1],[2]]}", Encoding.UTF8.GetString(stream.ToArray()));
+        }
+
+        /// <summary>
+        /// A stand-alone event written between chunk sessions leaves the next session free to start.
+        /// </summary>
+        [Fact]
+        public void StandAloneEventLeavesTheChunkSessionFree()
+        {
+            var storage = new FolderStorage();
+            ConstantValuesProvider.MachineId = "machine1";
+            ConstantValuesProvider.ProductKey = "testkey";
+            WebEventChunk chunk = WebEventChunk.Create("1.0", "0", new CoreJobsTests.SystemInfo());
+            WebEvent written = WebEvent.Create(new WebEventAdditionalInfo("Opened"), new WebEventSender("CustomEvent", "Tests"));
+            var serializer = new ChunkSerializer();
+
+            serializer.SerializeEvent(new MemoryStream(), written);
+            serializer.StartSerialize(chunk, storage);
+            serializer.AddEvent(written);
+            string name = serializer.EndSerialize();
+            serializer.Dispose();
+
+            var parser = new JsonParser();
+            parser.ParseString(Encoding.UTF8.GetString(storage.Read(name)));
+            Assert.Single((List<object>)parser.JsonObjectsCollection["events"]);
+        }
+
+        /// <summary>
+        /// A saved chunk that still cannot be read after its permissions are loosened is skipped;
+        /// the later ones are still sent.
+        /// </summary>
+        [Fact]
+        public void UnreadableSavedChunkIsSkipped()
+        {
+            var storage = new FolderStorage();
+            File.WriteAllText(Path.Combine(storage.Folder, "1.zbd"), "{\"events\":[]}");
+            File.WriteAllText(Path.Combine(storage.Folder, "2.zbd"), "{\"events\":[]}");
+            storage.Refused = "1.zbd";
+            var queue = new SendEventTaskQueue { TaskPool = new TaskPool() };
+            var worker = new CacheWorker { Storage = storage, SendEventTaskQueue = queue, HttpWebHelper = new AcceptingHelper() };
+            var sync = new SyncObjectMutex();
+            sync.Create("core-rules-" + Guid.NewGuid());
+            worker.InitializeStorage(sync);
+
+            queue.Start();
+            worker.SendSavedData();
+            queue.WaitTasks(-1);
+            queue.Stop();
+
+            Assert.Equal(new[] { "1.zbd" }, storage.GetCachedFiles());
+        }
+
+        /// <summary>
+        /// A logger stopped without having started returns, and a timer callback that comes after
+        /// Stop does nothing.
+        /// </summary>
+        [Fact]
+        public void LoggerStopsWithoutStartAndIgnoresALateTimerCallback()
+        {
+            AppDomain domain = AppDomain.CreateDomain("logger", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(() =>
+            {
+                var logger = (EventsLogger)CoreConfigModule.GetEventsLogger(new TaskPool());
+                var stop = System.Threading.Tasks.Task.Run(() => logger.Dispose());
+                AppDomain.CurrentDomain.SetData("stopped", stop.Wait(10000));
+                typeof(EventsLogger).GetMethod("SendEventsOnTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .Invoke(null, new object[] { logger });
+            });
+
+            Assert.True((bool)domain.GetData("stopped"));
+            AppDomain.Unload(domain);
+        }
+
+        private sealed class FolderStorage : Storage, IStorage
+        {
+            public readonly string Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString("N"))).FullName;
+            public string Refused;
+
+            protected override string StoragePath => Folder;
+
+            byte[] IStorage.Read(string fileName)
+            {
+                if (fileName == Refused)
+                {
+                    throw new UnauthorizedAccessException(fileName);
+                }
+                return Read(fileName);
+            }
+        }
+
+        private sealed class AcceptingHelper : HttpWebHelper, IHttpWebHelper
+        {
+            string IHttpWebHelper.PostZipData(string url, byte[] data, Encoding encoding)
+            {
+                return "";
+            }
         }
 
         private sealed class UnreachableHelper : HttpWebHelper, IHttpWebHelper

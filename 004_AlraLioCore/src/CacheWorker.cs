@@ -123,11 +123,10 @@ namespace AlraLioCore
                             // more; if that also fails, the file is skipped and kept for a later
                             // run.
                             Storage.SetLowSecurityFilePermissions(projects[i]);
+                            data = Storage.Read(projects[i]);
                         }
                         catch (UnauthorizedAccessException) { continue; }
                         catch (IOException){  continue;  }
-
-                        data = Storage.Read(projects[i]);
                     }
 
                     // Files that do not parse as JSON are deleted, since retrying them could never
@@ -147,7 +146,15 @@ namespace AlraLioCore
                             {
                                 if (SendEvents(zippedData))
                                 {
-                                    Storage.RemoveFromStorage(fileName);
+                                    try
+                                    {
+                                        _storageSync.WaitOne(-1);
+                                        Storage.RemoveFromStorage(fileName);
+                                    }
+                                    finally
+                                    {
+                                        _storageSync.Release();
+                                    }
                                     return true;
                                 }
                                 return false;

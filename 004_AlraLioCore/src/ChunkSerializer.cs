@@ -122,13 +122,19 @@ namespace AlraLioCore
         }
 
         /// <summary>
-        /// Writes one event as a standalone object to the given stream, outside any chunk session.
+        /// Writes one event as a standalone object to the given stream, outside any chunk session,
+        /// and closes the stream; the session's stream and serializer are kept.
         /// </summary>
         public void SerializeEvent(Stream stream, WebEvent.WebEvent webEvent)
         {
+            Stream sessionStream = _innerStream;
+            JsonSerializer sessionSerializer = _jsonSerializer;
             _innerStream = stream;
             _jsonSerializer = new JsonSerializer(new StreamWriter(_innerStream));
             _SerializeEvent(webEvent);
+            _jsonSerializer.Dispose();
+            _innerStream = sessionStream;
+            _jsonSerializer = sessionSerializer;
         }
 
         private void _ValidateStream()

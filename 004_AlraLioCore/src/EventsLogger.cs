@@ -114,7 +114,9 @@ namespace AlraLioCore
 
             StartSendByTimeoutTimer = true;
 
-            SysInfoCollectedEvent = new ManualResetEvent(false);
+            // Set until StartLogging starts the hardware info task, so a logger that never started
+            // can still be stopped.
+            SysInfoCollectedEvent = new ManualResetEvent(true);
         }
 
         #region IEventsLogger implementation
@@ -159,13 +161,18 @@ namespace AlraLioCore
 
             CacheWorker.SendSavedData();
 
-            CacheWorker.SendEventTaskQueue.Start();
-
             // Under the lock, events parked while not ready are moved into the chunk cache and
             // ReadyForSending is flipped. Appenders wait on the same lock, so no event is parked
-            // after this drain.
+            // after this drain. Stop takes the same lock, so a stopped logger starts nothing here.
             lock (EventsLock)
             {
+                if (IsStoped)
+                {
+                    return;
+                }
+
+                CacheWorker.SendEventTaskQueue.Start();
+
                 CacheWorker.Chunk = Chunk;
                 ReadyForSending = true;
 
@@ -260,19 +267,17 @@ namespace AlraLioCore
                 return;
             }
 
-            // The timer is paused while sending so callbacks do not overlap. _sendEventsTimer
-            // becomes null after Stop, so a callback that runs late would fail here.
-            logger._sendEventsTimer.Change(Timeout.Infinite, Timeout.Infinite);
-
+            // The timer is paused while sending so callbacks do not overlap. Stop disposes it
+            // under the same lock, so a callback that runs late does nothing.
             lock (EventsLock)
             {
                 if (!logger.IsStoped)
                 {
+                    logger._sendEventsTimer.Change(Timeout.Infinite, Timeout.Infinite);
                     logger.NotifySendEventsRequest();
+                    logger._sendEventsTimer.Change(5000, 5000);
                 }
             }
-
-            logger._sendEventsTimer.Change(5000, 5000);
         }
 
         /// <summary>
@@ -304,6 +309,7 @@ namespace AlraLioCore
         {
             // Cleared before the lock so that background tasks started below see a running logger.
             IsStoped = false;
+            SysInfoCollectedEvent.Reset();
 
             lock (EventsLock)
             {

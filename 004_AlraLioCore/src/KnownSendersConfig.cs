@@ -29,7 +29,7 @@ namespace AlraLioCore
         public IHttpWebHelper HttpWebHelper { get; set; }
 
         /// <summary>
-        /// Gets event ids collection.
+        /// Gets a copy of the event ids collection, taken under the lock.
         /// </summary>
         public HashSet<string> EventsIds
         {
@@ -38,7 +38,7 @@ namespace AlraLioCore
                 HashSet<string> res;
                 lock (_lockObj)
                 {
-                    res = _eventsIds;
+                    res = new HashSet<string>(_eventsIds);
                 }
 
                 return res;

@@ -8,6 +8,13 @@ namespace AlraLioCore
     {
         private const string TempExt = ".tmp";
 
+        /// <summary>
+        /// The last name's ticks: each new name takes a later one, also within the clock's
+        /// resolution.
+        /// </summary>
+        private static readonly object NameLock = new object();
+        private static long _lastTicks;
+
         protected virtual string StoragePath
         {
             get { return ConstantValuesProvider.EventsStoragePath; }
@@ -103,12 +110,20 @@ namespace AlraLioCore
         public string GenerateName()
         {
             long ticks = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).Ticks;
+            lock (NameLock)
+            {
+                ticks = _lastTicks = System.Math.Max(ticks, _lastTicks + 1);
+            }
             return ticks.ToString("D") + ".zbd";
         }
 
         public string GenerateTempName()
         {
             long ticks = (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).Ticks;
+            lock (NameLock)
+            {
+                ticks = _lastTicks = System.Math.Max(ticks, _lastTicks + 1);
+            }
             return ticks.ToString("D") + ".zbd" + TempExt;
         }
 

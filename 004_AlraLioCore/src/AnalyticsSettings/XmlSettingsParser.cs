@@ -123,13 +123,13 @@ namespace AlraLioCore.AnalyticsSettings
             n = el.SelectSingleNode("eventsBackupPath/@value");
             if (n != null)
             {
-                settings.EventsBackupPath = n.InnerXml;
+                settings.EventsBackupPath = n.InnerText;
             }
 
             n = el.SelectSingleNode("productKey/@value");
             if (n != null)
             {
-                settings.ProductKey = n.InnerXml;
+                settings.ProductKey = n.InnerText;
             }
         }
     }

@@ -105,9 +105,8 @@ namespace AlraLioCore.CrashReportManager
 
                 var crashTime = DateTime.UtcNow;
 
-                // On-disk format is four fields joined by '='. _ModifyFile splits on '=' and
-                // expects exactly four parts, so an '=' inside a message or stack trace makes the
-                // report get deleted on the next upload pass.
+                // On-disk format is four fields joined by '='. _ModifyFile splits at the first three
+                // '=', so the last field (message and stack trace) may hold '=' of its own.
                 var content = string.Format(CultureInfo.InvariantCulture, "{0}={1}={2}={3}",
                     crashTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), 
                     moduleName, moduleType, sb);
@@ -170,8 +169,9 @@ namespace AlraLioCore.CrashReportManager
                     }
 
                     // Unrewritten files are converted to the sectioned format first; only a
-                    // successful rewrite leads to an upload attempt.
-                    if (_ModifyFile(file.FullName, content))
+                    // successful rewrite leads to an upload attempt. A file already rewritten
+                    // whose rename failed is sent as is.
+                    if (content.StartsWith("[OS Info]") || _ModifyFile(file.FullName, content))
                     {
                         _SendOrRename(file, true); 
                     }
@@ -281,9 +281,9 @@ namespace AlraLioCore.CrashReportManager
         {
             try
             {
-                var subString = exception.Split('=');
+                var subString = exception.Split(new[] { '=' }, 4);
 
-                // A file without exactly four '='-separated fields cannot be converted and is
+                // A file with fewer than four '='-separated fields cannot be converted and is
                 // deleted instead of retried.
                 if (subString.Length != 4)
                 {

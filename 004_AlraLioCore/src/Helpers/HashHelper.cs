@@ -15,7 +15,7 @@ namespace AlraLioCore.Helpers
         [SuppressMessage("Microsoft.Usage", "CA2208:InstantiateArgumentExceptionsCorrectly", MessageId = "System.ArgumentNullException")]
         public static unsafe int GetHashCode32(string s)
         {
-            fixed (char* str = s.ToCharArray())
+            fixed (char* str = s)
             {
                 char* chPtr = str;
                 int hash1 = (5381 << 16) + 5381;
@@ -23,7 +23,7 @@ namespace AlraLioCore.Helpers
 
                 var numPtr = (int*)chPtr;
                 // Consumes two chars per int, four per iteration across two lanes. An odd trailing
-                // char is read together with the array's following memory.
+                // char is read together with the string's terminating null char.
                 for (int length = s.Length; length > 0; length -= 4)
                 {
                     hash1 = ((hash1 << 5) + hash1 + (hash1 >> 27)) ^ numPtr[0];

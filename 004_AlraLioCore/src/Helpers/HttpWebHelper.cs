@@ -435,7 +435,7 @@ namespace AlraLioCore.Helpers
         /// <returns>File data as bytes array.</returns>
         public byte[] DownloadFileData(string url)
         {
-            using (CustomWebClient webClient = new CustomWebClient())
+            using (CustomWebClient webClient = CreateWebClient())
             {
                 return webClient.DownloadData(url);
             }

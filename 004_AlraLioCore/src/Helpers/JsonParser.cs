@@ -169,6 +169,21 @@ namespace AlraLioCore.Helpers
                     success = true;
                     break;
                 }
+                if (nextToken == '\\')
+                {
+                    nextToken = _NextToken(json, ref index);
+                    int code;
+                    if (nextToken == 'u' && index + 4 < json.Length
+                        && int.TryParse(new string(json, index + 1, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
+                    {
+                        nextToken = (char)code;
+                        index += 4;
+                    }
+                    else if ("bfnrt".IndexOf(nextToken) >= 0)
+                    {
+                        nextToken = "\b\f\n\r\t"["bfnrt".IndexOf(nextToken)];
+                    }
+                }
                 stringBuilder.Append(nextToken);
                 _NextToken(json, ref index);
             }
@@ -282,9 +297,9 @@ namespace AlraLioCore.Helpers
                 return boolValue;
             }
             double number;
-            if (Double.TryParse(word.ToString(), NumberStyles.Number, CultureInfo.InvariantCulture, out number))
+            if (Double.TryParse(word.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
             {
-                if (number - (long)number > 0)
+                if (number - (long)number != 0)
                 {
                     return Convert.ToDouble(number, CultureInfo.InvariantCulture.NumberFormat);
                 }

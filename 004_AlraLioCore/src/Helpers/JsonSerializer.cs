@@ -32,6 +32,11 @@ namespace AlraLioCore.Helpers
         private bool _writeArray;
 
         /// <summary>
+        /// Number of arrays open, so an inner array's end leaves the outer one open.
+        /// </summary>
+        private int _arrayDepth;
+
+        /// <summary>
         /// Avoide duplication comma
         /// </summary>
         private bool _isNamed;
@@ -76,6 +81,7 @@ namespace AlraLioCore.Helpers
             _WriteCommaBeforeValue();
             _arrayStart = true;
             _writeArray = true;
+            _arrayDepth++;
             _streamWriter.Write('[');
         }
 
@@ -85,7 +91,7 @@ namespace AlraLioCore.Helpers
         public void WriteEndArray()
         {
             _arrayStart = false;
-            _writeArray = false;
+            _writeArray = --_arrayDepth > 0;
             _streamWriter.Write(']');
         }
 
@@ -221,7 +227,7 @@ namespace AlraLioCore.Helpers
         {
             _WriteCommaBeforeProperty();
             var sb = new System.Text.StringBuilder();
-            sb.AppendFormat("\"{0}\"{1}", name, ':');
+            sb.AppendFormat("\"{0}\"{1}", _Escape(name), ':');
             _streamWriter.Write(sb.ToString());
         }
 
@@ -231,7 +237,36 @@ namespace AlraLioCore.Helpers
         /// <param name="value">Значение свойства.</param>
         private void _InternalWriteValue(string value)
         {
-            _streamWriter.Write("\"{0}\"", value);
+            _streamWriter.Write("\"{0}\"", _Escape(value));
+        }
+
+        /// <summary>
+        /// Escapes quotes, backslashes and control characters of a JSON string.
+        /// </summary>
+        private static string _Escape(string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+
+            var sb = new System.Text.StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if (c == '"' || c == '\\')
+                {
+                    sb.Append('\\').Append(c);
+                }
+                else if (c < ' ')
+                {
+                    sb.AppendFormat(CultureInfo.InvariantCulture, "\\u{0:x4}", (int)c);
+                }
+                else
+                {
+                    sb.Append(c);
+                }
+            }
+            return sb.ToString();
         }
 
         /// <summary>

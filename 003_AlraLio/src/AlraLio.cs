@@ -119,6 +119,8 @@ namespace AlraLio
                 return;
             }
 
+            AlraLioFactory.Kernel.TaskPool.OnTaskFailed -= _TaskPoolOnTaskFailed;
+            AlraLioFactory.Kernel.EventsLogger.AnalyticsDisabledOnServer -= _OnAnalyticsDisabledOnServer;
             AlraLioFactory.Kernel.TaskPool.RunSync(_analyticsInternal.Close);
             AlraLioFactory.Kernel.TaskPool.WaitAllTasks();
 
@@ -189,8 +191,7 @@ namespace AlraLio
             }
 
             _ValidateEnabled();
-            // The timeout argument is ignored; -1 is always passed down.
-            AlraLioFactory.Kernel.TaskPool.RunSync(() => _analyticsInternal.Flush(-1));
+            AlraLioFactory.Kernel.TaskPool.RunSync(() => _analyticsInternal.Flush(timeOutMiliseconds));
         }
     }
 }

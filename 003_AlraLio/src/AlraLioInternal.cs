@@ -13,8 +13,8 @@ namespace AlraLio
     internal sealed class AlraLioInternal : IZBSessionAnalytics
     {
         /// <summary>
-        /// Volatile because the flag is read outside the lock; it is set before taking the lock, so
-        /// a second Enable returns at once.
+        /// Volatile because the flag is read outside the lock; Enable checks and sets it under the
+        /// lock, so a second Enable returns and other calls wait until logging has started.
         /// </summary>
         private volatile bool _analyticsEnabled;
         private readonly object _enableLock;
@@ -45,14 +45,14 @@ namespace AlraLio
 
         public void Enable<T>(string productKey, T application) where T : class
         {
-            if (_analyticsEnabled)
-            {
-                return;
-            }
-            _analyticsEnabled = true;
-
             lock (_enableLock)
             {
+                if (_analyticsEnabled)
+                {
+                    return;
+                }
+                _analyticsEnabled = true;
+
                 // Runs the settings upgrade only once, then clears the flag so later launches skip
                 // it.
                 if (SettingsService.CallUpgrade)

@@ -251,17 +251,19 @@ namespace AlraLio
         /// <param name="window"></param>
         public void SetControlsIdsOnStart(Window window)
         {
-            // The window's path is its Name, else its type name. HasName stays false in both
-            // cases.
+            // The window's path is its Name, else its type name; it is also the window's
+            // SenderString, as for roots of the later walks.
             var path = !string.IsNullOrEmpty(window.Name) ? window.Name : window.GetType().Name;
             var windowData = new AnalyticsIdData
             {
                 VisualTreeString = path,
                 HashCode = HashHelper.GetHashCode32(path),
+                HasName = !string.IsNullOrEmpty(window.Name),
+                SenderString = path
             };
             AnalyticsControlId.SetAlraLioControlId(window, windowData);
             // The visual walk must run first, because the logical walk skips elements that have no
-            // data. The window's SenderString is null, so its direct children get no prefix.
+            // data. The window's SenderString is the prefix of its direct children.
             _EnumVisual(window, windowData);
             _EnumLogical(window, windowData);
         }

@@ -21,8 +21,8 @@ namespace AlraLio
 
         private struct POINT
         {
-            public long x; // x position of cursor 
-            public long y; // y position of cursor 
+            public int x; // x position of cursor 
+            public int y; // y position of cursor 
         }
 
         /// <summary>
@@ -145,9 +145,10 @@ namespace AlraLio
             {
                 return CallNextHookEx(_hWndRetHook, code, wParam, lParam);
             }
-            // lParam points to the retrieved MSG.
+            // lParam points to the retrieved MSG. A message only peeked (PM_NOREMOVE) is seen
+            // again when it is removed, so only the removal raises the hotkey.
             var msg = (MSG)Marshal.PtrToStructure(lParam, typeof(MSG));
-            if (msg.message == 0x0312) //WM_HOTKEY
+            if (msg.message == 0x0312 && wParam == (IntPtr)1) //WM_HOTKEY, PM_REMOVE
             {
                 Window window = null;
                 bool lockTken = false;
@@ -216,6 +217,7 @@ namespace AlraLio
                             var hWnd = new WindowInteropHelper(win).Handle;
                             if ((hWnd == IntPtr.Zero) || (wParam.Equals(hWnd)))
                             {
+                                win.Activated -= _WindowOnActivated;
                                 win.Activated += _WindowOnActivated;  
                             }
                         } 

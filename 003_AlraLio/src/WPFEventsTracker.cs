@@ -367,7 +367,7 @@ namespace AlraLio
 				var keyCode = ((int)wndMessageData.LParam >> 16) & 65535;
 
 				EventsLogger.AddSystemEvent(AlraLioCore.WebEvent.WebEvent.Create(
-					new WebEventAdditionalInfo(null) { State = modifierFlags, Event = new WebEventAdditionalEventInfo { ModifierFlags = keyCode } },
+					new WebEventAdditionalInfo(null) { State = keyCode, Event = new WebEventAdditionalEventInfo { ModifierFlags = modifierFlags } },
 					new WebEventSender("HotKey", wndMessageData.Window.GetType().FullName, wndMessageData.Window.Title, (int)wndMessageData.LParam)));
 			});
 		}
@@ -377,7 +377,8 @@ namespace AlraLio
 			TaskPool.RunSync(() =>
 			{
 				// The stopwatch is stopped and read before Reset, so each Deactivated event
-				// reports only the time since the last start. The time is in whole seconds.
+				// reports only the time since the last activation, which starts it again. The time
+				// is in whole seconds.
 				_appActiveStateTime.Stop();
 				var webEvent = _CreateBaseEvent("Deactivated", new WebEventAdditionalInfo("ApplicationDidResignActive") { AppActiveTime = _appActiveStateTime.ElapsedMilliseconds/1000L });
 				_appActiveStateTime.Reset();
@@ -390,6 +391,7 @@ namespace AlraLio
             TaskPool.RunSync(() => 
             {
                 var webEvent = _CreateBaseEvent("Activated", new WebEventAdditionalInfo("ApplicationDidBecomeActive"));
+				_appActiveStateTime.Start();
 				EventsLogger.AddBaseEvent(webEvent);
             });
         }
@@ -637,7 +639,7 @@ namespace AlraLio
 							treePath.Insert(0, ".");
 						// The nested item is returned, not this level's item, so the caller gets
 						// the selected container.
-						treePath.Insert(0, !string.IsNullOrEmpty(tviCtrl.Name) ? tviCtrl.Name : tviCtrl.GetType().Name + count);
+						treePath.Insert(0, !string.IsNullOrEmpty(treeViewItem.Name) ? treeViewItem.Name : treeViewItem.GetType().Name + count);
 						return tviCtrl;
 					}
 				}

@@ -108,8 +108,9 @@ namespace AlraLio.Helpers
                 {
                     // Sums the sizes of all physical drives in bytes. A drive with a null Size
                     // adds 0. Any failure makes the whole result 0, not a partial sum.
-                    ManagementObjectSearcher mos = new ManagementObjectSearcher("Select * From Win32_DiskDrive");
-                    foreach (var disk in mos.Get())
+                    using (ManagementObjectSearcher mos = new ManagementObjectSearcher("Select * From Win32_DiskDrive"))
+                    using (ManagementObjectCollection disks = mos.Get())
+                    foreach (var disk in disks)
                     {
                         size += Convert.ToUInt64(disk["Size"]);
                     }
@@ -154,8 +155,9 @@ namespace AlraLio.Helpers
                 {
                     // Only the first row is read. The value is total physical memory in bytes, or
                     // 0 on any failure.
-                    ManagementObjectSearcher mos = new ManagementObjectSearcher("Select * From Win32_ComputerSystem");
-                    foreach (var moMemory in mos.Get())
+                    using (ManagementObjectSearcher mos = new ManagementObjectSearcher("Select * From Win32_ComputerSystem"))
+                    using (ManagementObjectCollection memories = mos.Get())
+                    foreach (var moMemory in memories)
                     {
                         size = Convert.ToUInt64(moMemory["TotalPhysicalMemory"]);
                         break;
@@ -201,8 +203,9 @@ namespace AlraLio.Helpers
                 {
                     // Adds one entry per monitor that WMI reports. Any error returns null instead
                     // of a partial list; no monitors gives an empty array.
-                    ManagementObjectSearcher processSearcher = new ManagementObjectSearcher("Select * From Win32_DesktopMonitor");
-                    foreach (var monitor in processSearcher.Get())
+                    using (ManagementObjectSearcher processSearcher = new ManagementObjectSearcher("Select * From Win32_DesktopMonitor"))
+                    using (ManagementObjectCollection monitors = processSearcher.Get())
+                    foreach (var monitor in monitors)
                     {
                         csi.Add(new ChunkScreenInfo(Convert.ToUInt32(monitor["ScreenWidth"]), Convert.ToUInt32(monitor["ScreenHeight"]), Convert.ToUInt32(monitor["PixelsPerXLogicalInch"])));
                     }
@@ -341,8 +344,9 @@ namespace AlraLio.Helpers
                 var result = string.Empty;
                 try
                 {
-                    ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Processor");
-                    foreach (var processor in searcher.Get())
+                    using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Processor"))
+                    using (ManagementObjectCollection processors = searcher.Get())
+                    foreach (var processor in processors)
                     {
                         // Only the first processor is read, e.g. "GenuineIntel, x64 architecture".
                         // On a failure the text built so far, possibly empty, is returned.
@@ -415,8 +419,9 @@ namespace AlraLio.Helpers
                 string cpuInfo = null;
                 try
                 {
-                    ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Processor");
-                    foreach (var entry in searcher.Get())
+                    using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Processor"))
+                    using (ManagementObjectCollection entries = searcher.Get())
+                    foreach (var entry in entries)
                     {
                         // Name of the first processor, or null on any failure.
                         cpuInfo = entry["Name"].ToString();
@@ -459,8 +464,9 @@ namespace AlraLio.Helpers
                 {
                     // The first enclosure whose first chassis type is nonzero wins. A zero or
                     // unmapped value gives an empty string.
-                    ManagementObjectSearcher winSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemEnclosure");
-                    foreach (ManagementObject queryObj in winSearcher.Get())
+                    using (ManagementObjectSearcher winSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_SystemEnclosure"))
+                    using (ManagementObjectCollection enclosures = winSearcher.Get())
+                    foreach (ManagementObject queryObj in enclosures)
                     {
                         if (queryObj["ChassisTypes"] != null)
                         {

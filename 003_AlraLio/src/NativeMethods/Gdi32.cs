@@ -21,6 +21,6 @@ namespace AlraLio.NativeMethods
         /// P/Invoke binding for the GDI block copy between device contexts.
         /// </summary>
         [DllImport("gdi32.dll", EntryPoint = "BitBlt")]
-        public static extern UInt64 BitBlt(IntPtr hDestDC, int x, int y, int nWidth, int nHeight, IntPtr hSrcDC, int xSrc, int ySrc, int dwRop);
+        public static extern bool BitBlt(IntPtr hDestDC, int x, int y, int nWidth, int nHeight, IntPtr hSrcDC, int xSrc, int ySrc, int dwRop);
     }
 }

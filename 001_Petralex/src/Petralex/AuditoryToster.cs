@@ -120,6 +120,9 @@ namespace Petralex
 
                         try
                         {
+                            // The player that failed in exclusive mode is released before the
+                            // shared one replaces it.
+                            if (this.wasapi != null) this.wasapi.Dispose();
                             this.wasapi = new NAudio.Wave.WasapiOut(device, AudioClientShareMode.Shared, false, 300);
                             this.wasapi.Init(MySrc2);
 
@@ -217,6 +220,9 @@ namespace Petralex
 
                         try
                         {
+                            // The player that failed in exclusive mode is released before the
+                            // shared one replaces it.
+                            if (this.wasapi != null) this.wasapi.Dispose();
                             this.wasapi = new NAudio.Wave.WasapiOut(device, AudioClientShareMode.Shared, false, 300);
                             this.wasapi.Init(MySrc2);
 

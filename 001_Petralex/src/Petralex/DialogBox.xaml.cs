@@ -33,7 +33,8 @@ namespace Petralex
                 btn1.Visibility = Visibility.Visible;
                 btn2.Visibility = Visibility.Visible;
             }
-            // Stays 0 if the dialog is dismissed without a button.
+            // Each modal show starts from 0, which stays if the dialog is dismissed without a
+            // button.
             result = 0;
         }
 
@@ -75,6 +76,7 @@ namespace Petralex
             // applies while it is shown.
             if (Program.swinpf != null) Program.swinpf.Topmost = false;
             this.Topmost = true;
+            result = 0;
             this.ShowDialog();
         }
 
@@ -109,6 +111,7 @@ namespace Petralex
                 btn2.Visibility = Visibility.Hidden;
             }
 
+            result = 0;
             this.ShowDialog();
         }
 
@@ -133,6 +136,7 @@ namespace Petralex
             btn1.Visibility = Visibility.Visible;
             btn2.Visibility = Visibility.Visible;
 
+            result = 0;
             this.ShowDialog();
         }
 

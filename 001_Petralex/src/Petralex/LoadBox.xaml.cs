@@ -47,8 +47,8 @@ namespace Petralex
 
         public void ShowBox(Point place)
         {
-            this.Top = place.X - this.Height / 2;
-            this.Left = place.Y - this.Width / 2;
+            this.Top = place.Y - this.Height / 2;
+            this.Left = place.X - this.Width / 2;
 
             this.ShowDialog();
         }
@@ -59,8 +59,8 @@ namespace Petralex
         /// </summary>
         public void ShowBox(Point place, int time)
         {
-            this.Top = place.X - this.Height / 2;
-            this.Left = place.Y - this.Width / 2;
+            this.Top = place.Y - this.Height / 2;
+            this.Left = place.X - this.Width / 2;
             timer.Interval = time / 100;
             // The timer starts before ShowDialog because ShowDialog blocks until Tick closes the
             // window.

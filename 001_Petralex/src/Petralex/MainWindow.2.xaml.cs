@@ -385,7 +385,8 @@ namespace Petralex
                     using (var streamWrit = streamWriter)
                     {
                         PhysicalAddress mac = GetMacAddress();
-                        string guid = mac.ToString();
+                        // Without an Ethernet adapter up there is no address, and the key is empty.
+                        string guid = mac != null ? mac.ToString() : string.Empty;
                         PetralexAgent.Program.log.Trace(guid);
 
                         // The body is built by concatenation with no escaping, so the inserted

@@ -41,10 +41,13 @@ namespace Petralex
             // Session startup
             if (wasapi_in != null)
                 wasapi_in.StopRecording();
-            // The previous capture and output are stopped before new ones replace them, so the old
-            // capture stops feeding the old buffer.
+            // The previous capture and output are stopped and released before new ones replace
+            // them, so the old capture stops feeding the old buffer.
             if (wasapi_out != null)
                 wasapi_out.Stop();
+            wasapi_in?.Dispose();
+            wasapi_out?.Dispose();
+            resampler?.Dispose();
 
 
             // The session is rebuilt from scratch on every call. Devices are matched by
@@ -94,7 +97,7 @@ namespace Petralex
             }
 
             // If either device is not found, no session starts and nothing reports it. The
-            // instances stopped above are left in place.
+            // instances released above are left in place.
             if (CurrentDeviceRender != null && CurrentDeviceCapture != null)
             {
                 wasapi_out = new WasapiOut(CurrentDeviceRender, AudioClientShareMode.Shared, false, 100);
@@ -442,13 +445,19 @@ namespace Petralex
                             }
                             else
                             {
-                                dialog_ok.ShowDialogMessage(GetDialogPosition(), Program.MainWindowLocal.GetString("feedback_text_2"));
+                                Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+                                {
+                                    dialog_ok.ShowDialogMessage(GetDialogPosition(), Program.MainWindowLocal.GetString("feedback_text_2"));
+                                }));
                                 return;
                             }
 
                         }
 
-                        dialog_ok.ShowDialogMessage(GetDialogPosition(), Program.MainWindowLocal.GetString("feedback_text_2"));
+                        Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+                        {
+                            dialog_ok.ShowDialogMessage(GetDialogPosition(), Program.MainWindowLocal.GetString("feedback_text_2"));
+                        }));
                         return;
                     }
 

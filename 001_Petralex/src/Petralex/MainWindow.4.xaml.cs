@@ -398,8 +398,8 @@ namespace Petralex
         private System.Windows.Controls.Image ReselectActiveIcon(System.Windows.Controls.Image sender, bool selector) {
 
             // Returns null when nothing is selected or when cropping fails, and the caller then
-            // stores that null in Selected. The crop rectangle is taken from the currently
-            // selected image, not from sender.
+            // stores that null in Selected. The crop rectangle is taken from sender, the active
+            // profile's own icon.
             if (Selected != null)
             {
                 try
@@ -407,7 +407,7 @@ namespace Petralex
                     System.Windows.Controls.Image img = sender;
                     CroppedBitmap cb = new CroppedBitmap();
                     cb.BeginInit();
-                    cb.SourceRect = (Selected.Source as CroppedBitmap).SourceRect;
+                    cb.SourceRect = (sender.Source as CroppedBitmap).SourceRect;
                     if (selector)
                     {
                         cb.Source = new BitmapImage(new Uri("pack://application:,,,/Petralex;component/Resources/profiles_r.png", UriKind.Absolute));
@@ -474,6 +474,7 @@ namespace Petralex
                 // Each formula choice is written to pconf and processing is re-initialised so that
                 // the new formula takes effect.
                 Program.pconf.SetSettings(Program.pconf.formula_pattern, Program.pconf.folmula_petralex);
+                Program.Settings.Fields.formula = 0;
                 petralex_process_init();
             }
         }

@@ -114,18 +114,21 @@ namespace Petralex
             // skipped.
             about_link1.NavigateUri = new Uri(Program.MainWindowLocal.GetString("about_link1_url"));
             about_link1.IsEnabled = true;
+            about_link1.RequestNavigate -= new System.Windows.Navigation.RequestNavigateEventHandler(link1_about_RequestNavigate);
             about_link1.RequestNavigate += new System.Windows.Navigation.RequestNavigateEventHandler(link1_about_RequestNavigate);
 
             about_link2.Inlines.Clear();
             about_link2.Inlines.Add(Program.MainWindowLocal.GetString("about_link2_text"));
             about_link2.NavigateUri = new Uri(Program.MainWindowLocal.GetString("about_link2_url"));
             about_link2.IsEnabled = true;
+            about_link2.RequestNavigate -= new System.Windows.Navigation.RequestNavigateEventHandler(link2_about_RequestNavigate);
             about_link2.RequestNavigate += new System.Windows.Navigation.RequestNavigateEventHandler(link2_about_RequestNavigate);
 
             about_link_eula.Inlines.Clear();
             about_link_eula.Inlines.Add(Program.MainWindowLocal.GetString("about_link_eula_text"));
             about_link_eula.NavigateUri = new Uri(Program.MainWindowLocal.GetString("about_link_eula_url"));
             about_link_eula.IsEnabled = true;
+            about_link_eula.RequestNavigate -= new System.Windows.Navigation.RequestNavigateEventHandler(link_eula_about_RequestNavigate);
             about_link_eula.RequestNavigate += new System.Windows.Navigation.RequestNavigateEventHandler(link_eula_about_RequestNavigate);
 
             compression_text_1.Text = Program.MainWindowLocal.GetString("compression_text_1");
@@ -505,6 +508,7 @@ namespace Petralex
                 Program.Settings.Fields.CurrentFriendlyNameCapture = "";
                 Program.ProcessOff();
             }
+            devEnum.Dispose();
         }
 
         private void cb_device_capture_DropDownOpened(object sender, EventArgs e)
@@ -540,7 +544,7 @@ namespace Petralex
         private void cb_device_render_DropDownClosed(object sender, EventArgs e)
         {
             Program.Settings.Fields.CurrentFriendlyNameRender = cb_device_render.SelectionBoxItem.ToString();
-            if (Program.Settings.Fields.processing == 1 && Program.CheckSampleRate())
+            if (Program.Settings.Fields.processing == 1)
             {
                 if (Program.CheckSampleRate())
                 {

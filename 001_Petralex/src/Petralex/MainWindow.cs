@@ -292,6 +292,7 @@ namespace Petralex
             if (update_enable_flag == true)
             {
                 timer.Interval = 1000;
+                timer.Tick -= new System.EventHandler(timer_Tick);
                 timer.Tick += new System.EventHandler(timer_Tick); ;
                 timer.Start();
             }
@@ -380,7 +381,10 @@ namespace Petralex
                         }));
                         return;
                     }
-                    if (System.Text.RegularExpressions.Regex.IsMatch(resp, "\"error\":"))
+                    // A reply with an error, or without the version and build read below, is shown
+                    // as a failed check.
+                    if (System.Text.RegularExpressions.Regex.IsMatch(resp, "\"error\":") || !System.Text.RegularExpressions.Regex.IsMatch(resp, @"\d+.\d+.\d+")
+                        || !System.Text.RegularExpressions.Regex.IsMatch(resp, @"""build""\s*:\s*\d+\s*,"))
                     {
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                         {
@@ -405,8 +409,8 @@ namespace Petralex
                     url = url.Replace("\"", "");
                     url = url.Replace("\\", "");
                     url = url.Replace(" ", "");   //end  поиск ссылки на обновление
-                    int b = Convert.ToInt32(GetVersion().Replace(".", ""));
-                    int c = Convert.ToInt32(app.Replace(".", ""));
+                    Version b = new Version(GetVersion());
+                    Version c = new Version(app);
                     if ((c > b) || ((c == b) && (Convert.ToInt32(build) > Convert.ToInt32(GetBuild()))))
                     {
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
@@ -493,8 +497,8 @@ namespace Petralex
                         url = url.Replace("\"", "");
                         url = url.Replace("\\", "");
                         url = url.Replace(" ", "");   //end  поиск ссылки на обновление
-                        int b = Convert.ToInt32(GetVersion().Replace(".", ""));
-                        int c = Convert.ToInt32(version.Replace(".", ""));
+                        Version b = new Version(GetVersion());
+                        Version c = new Version(version);
                         if (c > b)
                         {
                             dialog.SetTitle(Program.MainWindowLocal.GetString("update_text_6"));
@@ -539,6 +543,8 @@ namespace Petralex
             filename_update = PetralexAgent.ConfigData.settings_dir + "\\petralex_update.msi";
             var uri = new Uri((string)url);
 
+            webClient.DownloadProgressChanged -= webClient_DownloadProgressChanged;
+            webClient.DownloadFileCompleted -= new AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
             webClient.DownloadProgressChanged += webClient_DownloadProgressChanged;
             webClient.DownloadFileCompleted += new AsyncCompletedEventHandler(webClient_DownloadFileCompleted);
             try
@@ -556,6 +562,12 @@ namespace Petralex
         {
             cnt++;
             dbox.Hide();
+            // A failed or cancelled download leaves no whole installer to start.
+            if (e.Error != null || e.Cancelled)
+            {
+                dialog_ok.ShowDialogMessage(GetDialogPosition(), Program.MainWindowLocal.GetString("update_text_2"));
+                return;
+            }
             var process_name = "petralex_update";
             bool process_find = false;
             Process[] pr = Process.GetProcesses();

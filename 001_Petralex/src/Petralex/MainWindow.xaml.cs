@@ -598,17 +598,17 @@ namespace Petralex
                 s4Endbtn_Click(null, null);
 
                 LoadStateAfterTest();
+                MenuAfterTest();
             }
             else
             {
                 // Stepping back one makes the next bTest2_click, which increments first, repeat
-                // the interrupted frequency. The guard keeps step_count at 0 or above.
+                // the interrupted frequency. The guard keeps step_count at 0 or above. The test
+                // goes on, so its layout stays.
                 if (step_count > 0) step_count--;
                 s1btn2.Visibility = Visibility.Hidden;
                 s1btn3.Visibility = Visibility.Visible;
             }
-
-            MenuAfterTest();
         }
 
         private void MenuAfterTest()

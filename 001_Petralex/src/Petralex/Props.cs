@@ -92,9 +92,10 @@ namespace Petralex
             if (System.IO.File.Exists(ConfigData.settings_dir + "\\" + FileName))
             {
                 XmlSerializer xml = new XmlSerializer(typeof(PropsFields));
-                TextReader txtReader = new StreamReader(ConfigData.settings_dir + "\\" + FileName);
-                Fields = xml.Deserialize(txtReader) as PropsFields;
-                txtReader.Close();
+                using (TextReader txtReader = new StreamReader(ConfigData.settings_dir + "\\" + FileName))
+                {
+                    Fields = xml.Deserialize(txtReader) as PropsFields;
+                }
             }
             else
             {

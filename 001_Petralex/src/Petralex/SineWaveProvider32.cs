@@ -71,21 +71,21 @@ namespace Petralex
                 {
                     case 0:
                         {
-                            buffer[n] = (float)result;
-                            buffer[n + 1] = (float)result;
+                            buffer[offset + n] = (float)result;
+                            buffer[offset + n + 1] = (float)result;
                         }
                         break;
                     case 1:
                         {
-                            buffer[n] = (float)result;
-                            buffer[n + 1] = 0;
+                            buffer[offset + n] = (float)result;
+                            buffer[offset + n + 1] = 0;
                         }
                         break;
                     case 2:
                         {
                             
-                             buffer[n] = 0;
-                            buffer[n + 1] = (float)result;
+                             buffer[offset + n] = 0;
+                            buffer[offset + n + 1] = (float)result;
                         }
                         break;
 

@@ -135,6 +135,12 @@ namespace PetralexAgent
                 GetProfiles();
                 // The link points to the copy in the profiles folder, not to the source file.
                 CurrentProfileLink = ConfigData.profiles_dir + @"\" + filename; //Обновляем ссылку.
+                // GetProfiles numbers the rows by their place in the folder listing, so the id
+                // returned is the one the copy got there.
+                foreach (DataRow row in tProfiles.Rows)
+                {
+                    if (row[2].ToString() == CurrentProfileLink) id = Convert.ToInt32(row[0]);
+                }
             }
             catch
             {

@@ -67,7 +67,7 @@ namespace Petralex.Controls
 
                 if (span == 1 && SettingsPanel != null)
                     SettingsPanel.Visibility = Visibility.Visible;
-                else if (span == 2)
+                else if (span == 2 && SettingsPanel != null)
                     SettingsPanel.Visibility = Visibility.Hidden;
 
                 var prevContent = View.Child;
@@ -206,7 +206,9 @@ namespace Petralex.Controls
                         textSize = MeasureText(mt.Text, mt.FontFamily, mt.FontStyle, mt.FontWeight, mt.FontStretch, mt.FontSize);
                     }
                     catch
-                    {}
+                    {
+                        textSize = MeasureTextSize(mt.Text, mt.FontFamily, mt.FontStyle, mt.FontWeight, mt.FontStretch, mt.FontSize);
+                    }
 
                     if (textSize.Width > width_max)
                         width_max = textSize.Width;
@@ -329,10 +331,11 @@ namespace Petralex.Controls
 
 		protected override void OnMouseUp(MouseButtonEventArgs e)
 		{
-			// A click needs an earlier mouse down on this control. Content is switched before the
-			// Clicked handlers run.
+			// A click needs an earlier mouse down on this control, and uses it up. Content is
+			// switched before the Clicked handlers run.
 			if (Downed) 
 			{
+				Downed = false;
 				OnClick(this);
 
 				if (_Clicked != null)
